@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class TankGunInput : MonoBehaviour
+{
+    RTCTankGunController gunController;
+    // Start is called before the first frame update
+    void Start()
+    {
+        gunController = GetComponent<RTCTankGunController>();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        gunController.loadingTime += Time.deltaTime;
+
+        gunController.target.position = gunController.tankCamera.transform.position +
+                                        gunController.tankCamera.transform.forward * 100f;
+        
+        // for pc
+        if (CFInput.GetKeyDown(KeyCode.Mouse0) && gunController.loadingTime > gunController.reloadTime && gunController.ammo > 0)
+        {
+            GetComponentInParent<TankDriver>().Shooting(gunController.barrelOut.position, 
+                gunController.barrelOut.rotation, gunController.barrelOut.forward);
+            
+            GetComponent<Rigidbody>().AddForce(-transform.forward * gunController.recoilForce, ForceMode.VelocityChange);
+            
+            gunController.loadingTime = 0.0f;
+
+            print("tank ateş");
+        }
+    }
+}
