@@ -193,7 +193,10 @@ public class RoomController : MonoBehaviour
     {
         ourTeam = team;
         if (joined && ourPlayer) PhotonNetwork.Destroy(ourPlayer.gameObject);
-        PhotonNetwork.player.SetCustomProperties(new Hashtable { { "Team", team } });
+        Hashtable props = new Hashtable { { "Team", team } };
+        foreach (string key in new[] { "Kills", "Deaths", "Ping" })
+            if (PhotonNetwork.player.customProperties[key] == null) props[key] = 0;
+        PhotonNetwork.player.SetCustomProperties(props);
         StopAllCoroutines();
         StartCoroutine(Respawn());
     }
@@ -202,10 +205,7 @@ public class RoomController : MonoBehaviour
     {
         for (currentRespawnTime = respawnTime; currentRespawnTime > 0; currentRespawnTime--)
             yield return new WaitForSeconds(1f);
-        Hashtable props = new Hashtable { { "PlayerHP", 100 } };
-        foreach (string key in new[] { "Kills", "Deaths", "Ping" })
-            if (PhotonNetwork.player.customProperties[key] == null) props[key] = 0;
-        PhotonNetwork.player.SetCustomProperties(props);
+        PhotonNetwork.player.SetCustomProperties(new Hashtable { { "PlayerHP", 100 } });
         GameObject soldier = PhotonNetwork.Instantiate("Player", spawnPoint.position, spawnPoint.rotation, 0);
         ourPlayer = soldier.GetComponent<PlayerNetwork>();
         currentRespawnTime = -1;
