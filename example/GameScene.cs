@@ -165,7 +165,7 @@ public static class GameScene
         b.AddComponent<PhotonView>();
         BulletNetworkManager shell = b.AddComponent<BulletNetworkManager>();
         shell.explosionPrefab = Effect("fx_Explosion");
-        shell.damage = 50;
+        shell.damage = 40;
         return b;
     }
 

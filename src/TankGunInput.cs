@@ -20,7 +20,7 @@ public class TankGunInput : MonoBehaviour
         // for pc
         if (CFInput.GetKeyDown(KeyCode.Mouse0) && gunController.loadingTime > gunController.reloadTime && gunController.ammo > 0)
         {
-            GetComponentInParent<TankDriver>().Shooting(gunController.barrelOut.position, 
+            GetComponentInParent<TankDriver>().GetComponent<PhotonView>().RPC("Shooting", PhotonTargets.All, gunController.barrelOut.position, 
                 gunController.barrelOut.rotation, gunController.barrelOut.forward);
             
             GetComponent<Rigidbody>().AddForce(-transform.forward * gunController.recoilForce, ForceMode.VelocityChange);

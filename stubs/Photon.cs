@@ -128,6 +128,7 @@ public class PhotonView : MonoBehaviour
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
         if (parameters == null) parameters = new object[0];
+        PhotonNetwork.sent.Add(name + "." + methodName);
         foreach (MonoBehaviour b in GetComponents<MonoBehaviour>())
         {
             MethodInfo m = b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
@@ -156,7 +157,7 @@ public static class PhotonNetwork
     public static List<PhotonPlayer> players = new List<PhotonPlayer>();
     public static Room room;
     public static Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
-    public static bool connected = true;
+    public static List<string> sent = new List<string>();
 
     public static void Reset()
     {
@@ -164,6 +165,7 @@ public static class PhotonNetwork
         players = new List<PhotonPlayer> { player };
         room = null;
         prefabs.Clear();
+        sent.Clear();
         PhotonView.ResetViews();
     }
 
