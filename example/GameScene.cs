@@ -353,7 +353,8 @@ public static class GameScene
         PlaneShootingSystem guns = p.AddComponent<PlaneShootingSystem>();
         Nameplate(p);
         GameObject engine = Obj("Engine", p);
-        foreach (Behaviour b in new Behaviour[] { engine.AddComponent<EnginesManager>(), engine.AddComponent<FuelManager>(), engine.AddComponent<Engine>(), engine.AddComponent<EngineSound>(), engine.AddComponent<EngineStarter>(), engine.AddComponent<Prop>() })
+        engine.AddComponent<EnginesManager>();
+        foreach (Behaviour b in new Behaviour[] { engine.AddComponent<FuelManager>(), engine.AddComponent<Engine>(), engine.AddComponent<EngineSound>(), engine.AddComponent<EngineStarter>(), engine.AddComponent<Prop>() })
             b.enabled = false;
         engine.AddComponent<PlanePlayerController>();
         move.propObj = engine.transform;
@@ -381,7 +382,7 @@ public static class GameScene
         guns.fireRate = 0.2f;
         AddCollider(Obj("Hull", p, true, "PlaneCol"), 2.5f);
         driver.spawnPoint = Place(Obj("PlaneSpawn", null), 20, 30, -6).transform;
-        AddCollider(Place(Obj("Obstacle", null, true, "planeDestroyer"), 20, 1, 60), 5f);
+        AddCollider(Place(Obj("Obstacle", null, true, "planeDestroyer"), 20, 1, 100), 5f);
     }
 
     static void BuildTurret()
