@@ -13,13 +13,11 @@ public class GameServices_Manager : MonoBehaviour {
 		SA_Singleton<UM_GameServiceManager>.Instance.Connect ();
 		UM_GameServiceManager.OnPlayerConnected += OnPlayerConnected;
 		UM_GameServiceManager.OnPlayerDisconnected += OnPlayerDisconnected;
+		UM_GameServiceManager.ActionScoreSubmitted += HandleActionScoreSubmitted;
 	}
 
 	public void act_ShowLeaderBoards () {
 		SA_Singleton<UM_GameServiceManager>.Instance.ShowLeaderBoardsUI ();
-
-		// Each call adds another handler, so a result is logged once for every call made so far.
-		UM_GameServiceManager.ActionScoreSubmitted += HandleActionScoreSubmitted;
 
 		SA_Singleton<UM_GameServiceManager>.Instance.SubmitScore ("Top Soldiers", cMenu.rating);
 
@@ -28,11 +26,6 @@ public class GameServices_Manager : MonoBehaviour {
 	void OnPlayerConnected() {
 
 		lbl_GameCenterInfo.text = "Connected";
-
-		// The handler is added twice here, so each result is logged twice.
-		UM_GameServiceManager.ActionScoreSubmitted += HandleActionScoreSubmitted;
-
-		UM_GameServiceManager.ActionScoreSubmitted += HandleActionScoreSubmitted;
 
 		SA_Singleton<UM_GameServiceManager>.Instance.SubmitScore ("Top Soldiers", cMenu.rating);
 
