@@ -6,16 +6,6 @@ public class PlaneTests
 {
     static GameObject Plane { get { return GameObject.Find("Plane"); } }
 
-    static Scene Joined()
-    {
-        return new Scene().Run("wait 0.1", "click RoomNGUI_Controller act_DeltaJoin", "wait 3.1");
-    }
-
-    static Scene Boarded()
-    {
-        return Joined().Run("place Player1 20 0 -4", "wait 0.1", "key K", "wait 1.1");
-    }
-
     static int Sent(string rpc)
     {
         return PhotonNetwork.sent.Count(r => r == rpc);
@@ -24,7 +14,7 @@ public class PlaneTests
     [Fact]
     public void BoardingThePlaneSwitchesItOnAndLeavingDropsUsByParachute()
     {
-        using (Scene s = Joined().Run("place Player1 20 0 -4", "wait 0.1"))
+        using (Scene s = Scene.Joined().Run("place Player1 20 0 -4", "wait 0.1"))
         {
             TouchZone drive = CFInput.ctrl.GetZone("Drive");
             Assert.False(drive.disabled || drive.disableGui);
@@ -61,7 +51,7 @@ public class PlaneTests
     [Fact]
     public void APlaneWithADriverCannotBeBoardedAndIsResetWhenTheDriverIsGone()
     {
-        using (Scene s = Joined())
+        using (Scene s = Scene.Joined())
         {
             GameObject other = GameObject.Find("Player2");
             s.Run("rpc Plane EnterVehicle " + other.GetComponent<PhotonView>().viewID + " 2", "place Player1 20 0 -4", "wait 0.1", "key K");
@@ -80,7 +70,7 @@ public class PlaneTests
     {
         using (Scene s = new Scene().Run("wait 0.1"))
             Assert.False(Plane.GetComponentInChildren<EnginesManager>().enabled);
-        using (Scene s = Boarded())
+        using (Scene s = Scene.Boarded("20 0 -4"))
         {
             InputsManager inputs = Plane.GetComponent<InputsManager>();
             EnginesManager engines = Plane.GetComponentInChildren<EnginesManager>();
@@ -114,7 +104,7 @@ public class PlaneTests
     [Fact]
     public void TheGunsFireInTurnAtTheFireRateAndDamageWhatTheyHit()
     {
-        using (Scene s = Boarded().Run("place Player2 17 0 20", "place Tank 23 0 20"))
+        using (Scene s = Scene.Boarded("20 0 -4").Run("place Player2 17 0 20", "place Tank 23 0 20"))
         {
             s.Run("hold Mouse0", "wait 0.02");
             Assert.Equal(1, Sent("Plane.Shoot"));
@@ -140,7 +130,7 @@ public class PlaneTests
     [Fact]
     public void PlaneHealthCountsOnlyWithADriverAndDestroysThePlaneBelowOne()
     {
-        using (Scene s = Joined())
+        using (Scene s = Scene.Joined())
         {
             s.Run("rpc Plane TakeDamage 30");
             Assert.Equal(100f, Plane.GetComponent<PlaneMoveNetwork>().planeHealth);
@@ -160,7 +150,7 @@ public class PlaneTests
     [Fact]
     public void ASecondCopyMovesTowardsThePoseTheFirstWrites()
     {
-        using (Scene s = Boarded().Run("hold Alpha0", "wait 3"))
+        using (Scene s = Scene.Boarded("20 0 -4").Run("hold Alpha0", "wait 3"))
         {
             GameObject copy = (GameObject)Object.Instantiate(Plane);
             copy.GetComponent<PhotonView>().owner = PhotonNetwork.FindPlayer(2);
@@ -168,9 +158,7 @@ public class PlaneTests
             copy.GetComponent<AircraftControl>().enabled = false;
             copy.transform.position = new Vector3(0, 0, 0);
             Plane.GetComponent<PlaneMoveNetwork>().planeHealth = 60f;
-            PhotonStream stream = new PhotonStream(true);
-            Plane.GetComponent<PhotonView>().Serialize(stream);
-            copy.GetComponent<PhotonView>().Serialize(stream.Reader());
+            Scene.Sync(Plane, copy);
             Vector3 target = Plane.transform.position;
             s.Run("wait 1");
             Assert.Equal(60f, copy.GetComponent<PlaneMoveNetwork>().planeHealth);
@@ -181,14 +169,14 @@ public class PlaneTests
     [Fact]
     public void CrashesKillSoldiersAndDestroyThePlane()
     {
-        using (Scene s = Boarded().Run("place Player2 20 0 30", "hold Alpha0", "wait 6"))
+        using (Scene s = Scene.Boarded("20 0 -4").Run("place Player2 20 0 30", "hold Alpha0", "wait 6"))
         {
             Assert.True(Scene.Get<PlayerNetwork>("Player2").playerKilled);
             Assert.Equal(-50, PhotonNetwork.FindPlayer(2).customProperties["PlayerHP"]);
             Assert.Null(GameObject.Find("Plane"));
             Assert.Contains("Plane.DestroyPlane", PhotonNetwork.sent);
         }
-        using (Scene s = Boarded().Run("wait 15", "key K"))
+        using (Scene s = Scene.Boarded("20 0 -4").Run("wait 15", "key K"))
         {
             GameObject.Find("Obstacle").transform.position = Plane.transform.position + Vector3.down * 6f;
             s.Run("wait 1");

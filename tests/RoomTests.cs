@@ -105,7 +105,7 @@ public class RoomTests
     [Fact]
     public void TheArmoryRefillsAmmoAndSellsAWeaponOnlyForEnoughMoney()
     {
-        using (Scene s = new Scene().Run("wait 0.1", "click RoomNGUI_Controller act_DeltaJoin", "wait 3.1"))
+        using (Scene s = Scene.Joined())
         {
             WeaponScript weapon = Room.ourPlayer.playerWeapons.currentSelectedWeapon;
             weapon.wSettings.bulletsPerClip = 2;

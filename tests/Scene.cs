@@ -26,6 +26,23 @@ public class Scene : IDisposable
         return this;
     }
 
+    public static Scene Joined(string mode = "TDM")
+    {
+        return new Scene(mode).Run("wait 0.1", "click RoomNGUI_Controller act_DeltaJoin", "wait 3.1");
+    }
+
+    public static Scene Boarded(string place)
+    {
+        return Joined().Run("place Player1 " + place, "wait 0.1", "key K", "wait 1.1");
+    }
+
+    public static void Sync(GameObject from, GameObject to)
+    {
+        PhotonStream stream = new PhotonStream(true);
+        from.GetComponent<PhotonView>().Serialize(stream);
+        to.GetComponent<PhotonView>().Serialize(stream.Reader());
+    }
+
     public static T Get<T>(string name)
     {
         return GameObject.FindAny(name).GetComponent<T>();

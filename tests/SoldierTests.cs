@@ -5,11 +5,6 @@ public class SoldierTests
 {
     static RoomController Room { get { return Scene.Get<RoomController>("RoomController"); } }
 
-    static Scene Joined(string mode = "TDM")
-    {
-        return new Scene(mode).Run("wait 0.1", "click RoomNGUI_Controller act_DeltaJoin", "wait 3.1");
-    }
-
     static object Prop(int player, string key)
     {
         return PhotonNetwork.FindPlayer(player).customProperties[key];
@@ -31,7 +26,7 @@ public class SoldierTests
     [Fact]
     public void DamageKillsOnceCountsTheKillAndRespawnsOurSoldier()
     {
-        using (Scene s = Joined())
+        using (Scene s = Scene.Joined())
         {
             s.Run("rpc Player2 DamageRemote 150,90,2 1");
             Assert.Equal(10, Prop(2, "PlayerHP"));
@@ -64,7 +59,7 @@ public class SoldierTests
     [Fact]
     public void NameplatesShowTeamNameHealthAndRank()
     {
-        using (Scene s = Joined())
+        using (Scene s = Scene.Joined())
         {
             PlayerUIManager delta = Scene.Get<PlayerUIManager>("Player2");
             Assert.Equal(GameSettings.teamAColor, delta.lbl_name.color);
@@ -86,14 +81,14 @@ public class SoldierTests
                 Assert.Equal(band.Item2, delta.rankIcon.spriteName);
             }
         }
-        using (Joined("FFA"))
+        using (Scene.Joined("FFA"))
             Assert.Equal(Color.red, Scene.Get<PlayerUIManager>("Player2").lbl_name.color);
     }
 
     [Fact]
     public void TheStreakAnnouncerPlaysTheSoundOfTheStreakCount()
     {
-        using (Scene s = Joined())
+        using (Scene s = Scene.Joined())
         {
             StreakManager streak = Scene.Get<StreakManager>("Player1");
             Random.InitState(1);
@@ -111,7 +106,7 @@ public class SoldierTests
     [Fact]
     public void TheGrenadeIsThrownAndComesBackAfterTwentyFiveSeconds()
     {
-        using (Scene s = Joined())
+        using (Scene s = Scene.Joined())
         {
             s.Run("key J");
             GameObject bomb = GameObject.Find("Bomb");
@@ -133,7 +128,7 @@ public class SoldierTests
     [Fact]
     public void OurSoldierFallsByItsGravityAndTheParachuteClosesOnLanding()
     {
-        using (Scene s = Joined())
+        using (Scene s = Scene.Joined())
         {
             GameObject soldier = GameObject.Find("Player1");
             soldier.transform.Find("Parachute").gameObject.SetActive(true);
@@ -150,7 +145,7 @@ public class SoldierTests
     [Fact]
     public void TheGunCameraFollowsItsParentAndTheMenuCameraDriftsNearItsStart()
     {
-        using (Scene s = Joined())
+        using (Scene s = Scene.Joined())
         {
             Transform cam = GameObject.Find("Player1").transform.Find("PlayerCamera");
             cam.GetComponent<Camera>().fieldOfView = 30f;

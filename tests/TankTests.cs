@@ -6,15 +6,10 @@ public class TankTests
     static GameObject Tank { get { return GameObject.Find("Tank"); } }
     static TankMoveNetwork Health { get { return Tank.GetComponent<TankMoveNetwork>(); } }
 
-    public static Scene Boarded()
-    {
-        return new Scene().Run("wait 0.1", "click RoomNGUI_Controller act_DeltaJoin", "wait 3.1", "place Player1 0 0 7", "wait 0.1", "key K", "wait 1.1");
-    }
-
     [Fact]
     public void BoardingTheTankSwapsSoldierForTankAndLeavingSwapsBack()
     {
-        using (Scene s = new Scene().Run("wait 0.1", "click RoomNGUI_Controller act_DeltaJoin", "wait 3.1"))
+        using (Scene s = Scene.Joined())
         {
             TouchZone drive = CFInput.ctrl.GetZone("Drive");
             s.Run("place Player1 0 0 2", "wait 0.1");
@@ -56,7 +51,7 @@ public class TankTests
     [Fact]
     public void ATankWithADriverCannotBeBoardedAndIsResetWhenTheDriverIsGone()
     {
-        using (Scene s = new Scene().Run("wait 0.1", "click RoomNGUI_Controller act_DeltaJoin", "wait 3.1"))
+        using (Scene s = Scene.Joined())
         {
             GameObject other = GameObject.Find("Player2");
             s.Run("rpc Tank EnterVehicle " + other.GetComponent<PhotonView>().viewID + " 2");
@@ -75,7 +70,7 @@ public class TankTests
     [Fact]
     public void TheAxesDriveAndTurnTheTank()
     {
-        using (Scene s = Boarded().Run("axis Vertical 1", "wait 2"))
+        using (Scene s = Scene.Boarded("0 0 7").Run("axis Vertical 1", "wait 2"))
         {
             RTCTankController rtc = Tank.GetComponent<RTCTankController>();
             Assert.True(rtc.rpm > 3000f);
@@ -89,7 +84,7 @@ public class TankTests
     [Fact]
     public void TheGunFiresAShellWhenLoadedWithAmmoLeft()
     {
-        using (Scene s = Boarded())
+        using (Scene s = Scene.Boarded("0 0 7"))
         {
             s.Run("key Mouse0");
             Assert.Null(GameObject.Find("Bullet"));
@@ -112,7 +107,7 @@ public class TankTests
     [Fact]
     public void AShellExplodesOnImpactAndDamagesWhatIsNear()
     {
-        using (Scene s = new Scene().Run("wait 0.1", "click RoomNGUI_Controller act_DeltaJoin", "wait 3.1"))
+        using (Scene s = Scene.Joined())
         {
             GameObject turret = GameObject.Find("Turret");
             turret.GetComponent<TurrentDriver>().driver = GameObject.Find("Player3");
@@ -152,7 +147,7 @@ public class TankTests
             s.Run("rpc Tank TakeDamage 30");
             Assert.Equal(100f, Health.tankHealth);
         }
-        using (Scene s = Boarded())
+        using (Scene s = Scene.Boarded("0 0 7"))
         {
             s.Run("rpc Tank TakeDamage 30", "wait 0.02");
             Assert.Equal(70f, Health.tankHealth);
@@ -170,16 +165,14 @@ public class TankTests
     [Fact]
     public void ASecondCopyMovesTowardsThePoseTheFirstWrites()
     {
-        using (Scene s = Boarded().Run("axis Vertical 1", "wait 1"))
+        using (Scene s = Scene.Boarded("0 0 7").Run("axis Vertical 1", "wait 1"))
         {
             GameObject copy = (GameObject)Object.Instantiate(Tank);
             copy.name = "TankCopy";
             copy.GetComponent<PhotonView>().owner = PhotonNetwork.FindPlayer(2);
             Vector3 start = copy.transform.position = new Vector3(0, 0, 0);
             s.Run("axis Vertical 0", "wait 0.02");
-            PhotonStream stream = new PhotonStream(true);
-            Tank.GetComponent<PhotonView>().Serialize(stream);
-            copy.GetComponent<PhotonView>().Serialize(stream.Reader());
+            Scene.Sync(Tank, copy);
             s.Run("wait 0.5");
             Assert.Equal(Health.tankHealth, copy.GetComponent<TankMoveNetwork>().tankHealth);
             Assert.True(Vector3.Distance(copy.transform.position, Tank.transform.position) < Vector3.Distance(start, Tank.transform.position) / 2f);
@@ -189,7 +182,7 @@ public class TankTests
     [Fact]
     public void ARunningTankRunsOverASoldier()
     {
-        using (Scene s = Boarded().Run("place Player2 0 0 30", "axis Vertical 1", "wait 3.5"))
+        using (Scene s = Scene.Boarded("0 0 7").Run("place Player2 0 0 30", "axis Vertical 1", "wait 3.5"))
         {
             Assert.True(PhotonNetwork.FindPlayer(2).customProperties["PlayerHP"] is int hp && hp <= -50);
             Assert.False(GameObject.Find("Player2").GetComponent<CharacterController>().enabled);

@@ -5,20 +5,10 @@ public class TurretTests
 {
     static GameObject Turret { get { return GameObject.Find("Turret"); } }
 
-    static Scene Joined()
-    {
-        return new Scene().Run("wait 0.1", "click RoomNGUI_Controller act_DeltaJoin", "wait 3.1");
-    }
-
-    static Scene Boarded()
-    {
-        return Joined().Run("place Player1 -20 0 -4", "wait 0.1", "key K", "wait 1.1");
-    }
-
     [Fact]
     public void BoardingTheTurretGivesUsItsCameraAndLeavingPutsUsAtItsSpawnPoint()
     {
-        using (Scene s = Joined().Run("place Player1 -20 0 -4", "wait 0.1"))
+        using (Scene s = Scene.Joined().Run("place Player1 -20 0 -4", "wait 0.1"))
         {
             TouchZone drive = CFInput.ctrl.GetZone("Drive");
             Assert.False(drive.disabled || drive.disableGui);
@@ -48,7 +38,7 @@ public class TurretTests
     [Fact]
     public void ATurretWithADriverCannotBeBoardedAndIsResetWhenTheDriverIsGone()
     {
-        using (Scene s = Joined())
+        using (Scene s = Scene.Joined())
         {
             GameObject other = GameObject.Find("Player2");
             s.Run("rpc Turret EnterVehicle " + other.GetComponent<PhotonView>().viewID + " 2", "place Player1 -20 0 -4", "wait 0.1", "key K");
@@ -64,7 +54,7 @@ public class TurretTests
     [Fact]
     public void TheAxesAimTheTurretWithinItsElevationAndTheGunFiresAtItsRate()
     {
-        using (Scene s = Boarded())
+        using (Scene s = Scene.Boarded("-20 0 -4"))
         {
             TurrentSystem system = Turret.GetComponent<TurrentSystem>();
             s.Run("axis Horizontal 1", "wait 0.5", "axis Horizontal 0");
@@ -97,7 +87,7 @@ public class TurretTests
     [Fact]
     public void TurretHealthCountsOnlyWithADriverAndDestroysTheTurretBelowOne()
     {
-        using (Scene s = Joined())
+        using (Scene s = Scene.Joined())
         {
             s.Run("rpc Turret TakeDamage 30");
             Assert.Equal(100f, Turret.GetComponent<TurrentNetworkMove>().turrentHealth);
@@ -116,7 +106,7 @@ public class TurretTests
     [Fact]
     public void ASecondTurretCopyTurnsTowardsTheAimTheFirstWrites()
     {
-        using (Scene s = Boarded().Run("axis Horizontal 1", "axis Vertical 1", "wait 0.5", "axis Horizontal 0", "axis Vertical 0"))
+        using (Scene s = Scene.Boarded("-20 0 -4").Run("axis Horizontal 1", "axis Vertical 1", "wait 0.5", "axis Horizontal 0", "axis Vertical 0"))
         {
             GameObject copy = (GameObject)Object.Instantiate(Turret);
             copy.GetComponent<PhotonView>().owner = PhotonNetwork.FindPlayer(2);
@@ -124,9 +114,7 @@ public class TurretTests
             copy.GetComponent<TurrentDriver>().driver = GameObject.Find("Player2");
             s.Run("wait 0.02");
             Turret.GetComponent<TurrentNetworkMove>().turrentHealth = 55f;
-            PhotonStream stream = new PhotonStream(true);
-            Turret.GetComponent<PhotonView>().Serialize(stream);
-            copy.GetComponent<PhotonView>().Serialize(stream.Reader());
+            Scene.Sync(Turret, copy);
             s.Run("wait 1");
             TurrentSystem original = Turret.GetComponent<TurrentSystem>(), remote = copy.GetComponent<TurrentSystem>();
             Assert.Equal(55f, copy.GetComponent<TurrentNetworkMove>().turrentHealth);
@@ -167,10 +155,8 @@ public class TurretTests
             GameObject zeppelin = GameObject.Find("Zeppelin");
             GameObject copy = (GameObject)Object.Instantiate(zeppelin);
             copy.transform.position = new Vector3(0, 0, 0);
-            PhotonStream stream = new PhotonStream(true);
-            zeppelin.GetComponent<PhotonView>().Serialize(stream);
             PhotonNetwork.player.isMasterClient = false;
-            copy.GetComponent<PhotonView>().Serialize(stream.Reader());
+            Scene.Sync(zeppelin, copy);
             s.Run("wait 1");
             Assert.True(Vector3.Distance(copy.transform.position, new Vector3(10, 60, 0)) < 1f);
         }
