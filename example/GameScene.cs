@@ -329,7 +329,7 @@ public static class GameScene
         gunBody.drag = 20f;
         AddCollider(Place(Obj("Body", t, true, "Tank"), 0, 1f, 12), 2f);
         driver.gunController = gc;
-        driver.spawnPoint = Place(Obj("TankSpawn", null), 4, 0, 12).transform;
+        driver.spawnPoint = Place(Obj("TankSpawn", t), 4, 0, 12).transform;
         driver.fireSoundClip = Asset<AudioClip>("sfx_TankFire");
         driver.fireSmoke = Effect("fx_Smoke");
     }
@@ -381,7 +381,7 @@ public static class GameScene
         guns.damage = 10;
         guns.fireRate = 0.2f;
         AddCollider(Obj("Hull", p, true, "PlaneCol"), 2.5f);
-        driver.spawnPoint = Place(Obj("PlaneSpawn", null), 20, 30, -6).transform;
+        driver.spawnPoint = Place(Obj("PlaneSpawn", p), 20, 30, -6).transform;
         AddCollider(Place(Obj("Obstacle", null, true, "planeDestroyer"), 20, 1, 100), 5f);
     }
 
@@ -424,7 +424,7 @@ public static class GameScene
         cam.AddComponent<Camera>().enabled = false;
         cam.AddComponent<AudioListener>().enabled = false;
         AddCollider(Place(Obj("Base", t, true, "TurrentCol"), -20, 1f, 0), 1.5f);
-        driver.spawnPoint = Place(Obj("TurretSpawn", null), -20, 0, -4).transform;
+        driver.spawnPoint = Place(Obj("TurretSpawn", t), -20, 0, -4).transform;
     }
 
     static void BuildZeppelin()

@@ -43,7 +43,7 @@ public class PlaneTests
             Assert.True(CFInput.ctrl.GetStick("PlaneGas").disabled);
             Assert.Equal(3f, soldier.GetComponent<FPSController>().gravity);
             Assert.True(soldier.transform.Find("Parachute").gameObject.activeSelf);
-            Assert.InRange(soldier.transform.position.y, 29f, 30f);
+            Assert.InRange(soldier.transform.position.y, 29f, 31f);
             Assert.True(soldier.transform.Find("PlayerCamera").gameObject.activeSelf);
         }
     }
