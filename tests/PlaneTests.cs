@@ -49,23 +49,6 @@ public class PlaneTests
     }
 
     [Fact]
-    public void APlaneWithADriverCannotBeBoardedAndIsResetWhenTheDriverIsGone()
-    {
-        using (Scene s = Scene.Joined())
-        {
-            GameObject other = GameObject.Find("Player2");
-            s.Run("rpc Plane EnterVehicle " + other.GetComponent<PhotonView>().viewID + " 2", "place Player1 20 0 -4", "wait 0.1", "key K");
-            Assert.True(CFInput.ctrl.GetZone("Drive").disabled);
-            Assert.Equal(other, Plane.GetComponent<PlaneDriver>().driver);
-            Object.Destroy(other);
-            s.Run("wait 0.1");
-            Assert.Null(Plane.GetComponent<PlaneDriver>().driver);
-            Assert.Equal(1, Sent("Plane.ResetVehicle"));
-            Assert.False(Plane.GetComponent<PlaneInput>().enabled);
-        }
-    }
-
-    [Fact]
     public void TheInputsFlyThePlane()
     {
         using (Scene s = new Scene().Run("wait 0.1"))

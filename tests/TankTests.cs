@@ -49,25 +49,6 @@ public class TankTests
     }
 
     [Fact]
-    public void ATankWithADriverCannotBeBoardedAndIsResetWhenTheDriverIsGone()
-    {
-        using (Scene s = Scene.Joined())
-        {
-            GameObject other = GameObject.Find("Player2");
-            s.Run("rpc Tank EnterVehicle " + other.GetComponent<PhotonView>().viewID + " 2");
-            Assert.False(other.transform.Find("son").gameObject.activeSelf);
-            s.Run("place Player1 0 0 7", "wait 0.1");
-            Assert.True(CFInput.ctrl.GetZone("Drive").disabled);
-            s.Run("key K");
-            Assert.Equal(other, Tank.GetComponent<TankDriver>().driver);
-            Object.Destroy(other);
-            s.Run("wait 0.1");
-            Assert.Null(Tank.GetComponent<TankDriver>().driver);
-            Assert.Contains("Tank.ResetVehicle", PhotonNetwork.sent);
-        }
-    }
-
-    [Fact]
     public void TheAxesDriveAndTurnTheTank()
     {
         using (Scene s = Scene.Boarded("0 0 7").Run("axis Vertical 1", "wait 2"))

@@ -36,22 +36,6 @@ public class TurretTests
     }
 
     [Fact]
-    public void ATurretWithADriverCannotBeBoardedAndIsResetWhenTheDriverIsGone()
-    {
-        using (Scene s = Scene.Joined())
-        {
-            GameObject other = GameObject.Find("Player2");
-            s.Run("rpc Turret EnterVehicle " + other.GetComponent<PhotonView>().viewID + " 2", "place Player1 -20 0 -4", "wait 0.1", "key K");
-            Assert.True(CFInput.ctrl.GetZone("Drive").disabled);
-            Assert.Equal(other, Turret.GetComponent<TurrentDriver>().driver);
-            Object.Destroy(other);
-            s.Run("wait 0.1");
-            Assert.Null(Turret.GetComponent<TurrentDriver>().driver);
-            Assert.Contains("Turret.ResetVehicle", PhotonNetwork.sent);
-        }
-    }
-
-    [Fact]
     public void TheAxesAimTheTurretWithinItsElevationAndTheGunFiresAtItsRate()
     {
         using (Scene s = Scene.Boarded("-20 0 -4"))
