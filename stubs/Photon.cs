@@ -36,8 +36,6 @@ public class PhotonPlayer
         this.name = name;
     }
 
-    public bool isLocal { get { return this == PhotonNetwork.player; } }
-
     public void SetCustomProperties(ExitGames.Client.Photon.Hashtable properties)
     {
         foreach (KeyValuePair<object, object> p in properties) customProperties[p.Key] = p.Value;
@@ -57,7 +55,6 @@ public class Room
 public class PhotonMessageInfo
 {
     public PhotonPlayer sender;
-    public double timestamp;
 }
 
 public class PhotonStream
@@ -68,8 +65,6 @@ public class PhotonStream
 
     public PhotonStream(bool write) { isWriting = write; }
 
-    public bool isReading { get { return !isWriting; } }
-    public int Count { get { return data.Count; } }
     public void SendNext(object obj) { data.Add(obj); }
     public object ReceiveNext() { return data[readIndex++]; }
 
@@ -120,11 +115,6 @@ public class PhotonView : MonoBehaviour
         owner = PhotonNetwork.FindPlayer(playerID);
     }
 
-    public void TransferOwnership(PhotonPlayer player)
-    {
-        owner = player;
-    }
-
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
         if (parameters == null) parameters = new object[0];
@@ -170,10 +160,6 @@ public static class PhotonNetwork
     }
 
     public static bool isMasterClient { get { return player.isMasterClient; } }
-    public static bool inRoom { get { return room != null; } }
-    public static PhotonPlayer[] playerList { get { return players.ToArray(); } }
-    public static PhotonPlayer[] otherPlayers { get { return players.Where(p => p != player).ToArray(); } }
-    public static string playerName { get { return player.name; } set { player.name = value; } }
 
     public static PhotonPlayer FindPlayer(int id)
     {

@@ -81,12 +81,6 @@ public class UM_GameServiceManager : SA_Singleton<UM_GameServiceManager>
         OnPlayerConnected?.Invoke();
     }
 
-    public void Disconnect()
-    {
-        IsConnected = false;
-        OnPlayerDisconnected?.Invoke();
-    }
-
     public void ShowLeaderBoardsUI()
     {
         Debug.Log("[services] leaderboards:" + (boards.Count == 0 ? " none" : ""));

@@ -161,7 +161,7 @@ public class PlaneTests
         }
         using (Scene s = Scene.Boarded("20 0 -4").Run("wait 15", "key K"))
         {
-            GameObject.Find("Obstacle").transform.position = Plane.transform.position + Vector3.down * 6f;
+            GameObject.Find("Obstacle").transform.position = Plane.transform.position - Vector3.up * 6f;
             s.Run("wait 1");
             Assert.Contains("CAN EXPLODE", s.Printed);
             Assert.Null(GameObject.Find("Plane"));

@@ -57,7 +57,7 @@ public class TankTests
             Assert.True(rtc.rpm > 3000f);
             Assert.True(Tank.transform.position.z > 20f);
             s.Run("axis Vertical 0", "axis Horizontal 1", "wait 1");
-            Assert.InRange(Tank.transform.eulerAngles.y, 40f, 50f);
+            Assert.InRange(Tank.transform.rotation.eulerAngles.y, 40f, 50f);
             Assert.True(Tank.transform.position.x > 0.5f);
         }
     }
