@@ -91,11 +91,6 @@ public class PhotonView : MonoBehaviour
 
     void Awake()
     {
-        Register();
-    }
-
-    public void Register()
-    {
         if (viewID == 0 || (views.TryGetValue(viewID, out PhotonView other) && other != this && other)) viewID = nextViewID++;
         views[viewID] = this;
     }
