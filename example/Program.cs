@@ -113,6 +113,9 @@ public static class Program
                 object[] args = ps.Where(p => p.ParameterType != typeof(PhotonMessageInfo)).Select((p, i) => Parse(w[3 + i], p.ParameterType)).ToArray();
                 go.GetComponent<PhotonView>().RPC(w[2], PhotonTargets.All, args);
                 break;
+            case "restart":
+                GameScene.Build(w.Length > 1 ? w[1] : "TDM");
+                break;
             case "show":
                 if ((go = Named(w[1])) == null) return;
                 Show(go, "");

@@ -1,15 +1,24 @@
 // Replacement for the touch-input kit (CFInput, TouchController, TouchZone, TouchStick): named zones
 // and sticks that keep their enabled, GUI-shown and hidden state and their layout; keys and axes
-// are read from the engine's Input, where the host presses them.
+// are read from the engine's Input, where the host presses them, and a key that a zone stands for
+// counts only while that zone is enabled and not hidden.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
 public static class CFInput
 {
     public static TouchController ctrl;
+    static readonly Dictionary<KeyCode, string> zoneKeys = new Dictionary<KeyCode, string> { { KeyCode.K, "Drive" }, { KeyCode.J, "Throw" }, { KeyCode.Mouse0, "Fire" } };
 
-    public static bool GetKey(KeyCode key) { return Input.GetKey(key); }
-    public static bool GetKeyDown(KeyCode key) { return Input.GetKeyDown(key); }
+    static bool Touchable(KeyCode key)
+    {
+        TouchZone zone = ctrl && zoneKeys.TryGetValue(key, out string zoneName) ? ctrl.GetZone(zoneName) : null;
+        return zone == null || (zone.Enabled() && !zone.hidden);
+    }
+
+    public static bool GetKey(KeyCode key) { return Touchable(key) && Input.GetKey(key); }
+    public static bool GetKeyDown(KeyCode key) { return Touchable(key) && Input.GetKeyDown(key); }
     public static float GetAxis(string axisName) { return Input.GetAxis(axisName); }
 }
 

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public static class GameSettings
@@ -183,6 +184,12 @@ public class RoomController : MonoBehaviour
         totalCash += GameSettings.cnst - bm.Selected(slot).obfuscatedPrice;
     }
 
+    void OnLeftRoom()
+    {
+        StopAllCoroutines();
+        if (leavingRoom) SceneManager.LoadScene("_MaintMenu");
+    }
+
     public void AddActionReport(string left, string middle, string right)
     {
         actionReports.Add(new ActionReport { leftText = left, middleText = middle, rightText = right });
@@ -282,7 +289,7 @@ public class PlayerNetwork : Photon.MonoBehaviour
         playerKilled = true;
         PhotonPlayer killer = PhotonNetwork.FindPlayer(killerId);
         victim.SetCustomProperties(new Hashtable { { "Deaths", System.Convert.ToInt32(victim.customProperties["Deaths"]) + 1 } });
-        if (killer != null) killer.SetCustomProperties(new Hashtable { { "Kills", System.Convert.ToInt32(killer.customProperties["Kills"]) + 1 } });
+        if (killer != null && killer != victim) killer.SetCustomProperties(new Hashtable { { "Kills", System.Convert.ToInt32(killer.customProperties["Kills"]) + 1 } });
         RoomController rc = GameObject.Find("RoomController").GetComponent<RoomController>();
         rc.AddActionReport(killer == null ? "?" : killer.name, "-", victim.name);
         if (killer == PhotonNetwork.player && killer != victim)
@@ -294,7 +301,7 @@ public class PlayerNetwork : Photon.MonoBehaviour
         {
             EncryptedPlayerPrefs.SetInt("deaths", EncryptedPlayerPrefs.GetInt("deaths") + 1);
             SendMessage("StreakReset");
-            GameObject.Find("RoomNGUI_Controller").SendMessage("reklamBas");
+            if (EncryptedPlayerPrefs.GetString("oluReklam") != "0") GameObject.Find("RoomNGUI_Controller").SendMessage("reklamBas");
             PhotonNetwork.Destroy(gameObject);
             rc.PrepareRespawn(rc.ourTeam, false);
         }

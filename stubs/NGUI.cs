@@ -32,7 +32,13 @@ public class UISprite : UIWidget
 
 public class UIProgressBar : UIWidget
 {
-    public float value;
+    float current;
+
+    public float value
+    {
+        get { return current; }
+        set { current = Mathf.Clamp01(value); }
+    }
 }
 
 public class UISlider : UIProgressBar { }

@@ -1,5 +1,6 @@
 // Stand-in for PUN (classic Photon networking): one client and no server. The local player is ID 1;
 // other players are made by the host, and what their clients do arrives as RPCs typed at the host.
+// Each frame the views run the serialize exchange; leaving the room removes what was instantiated.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -126,6 +127,17 @@ public class PhotonView : MonoBehaviour
         Debug.LogError("PhotonView with ID " + viewID + " has no method \"" + methodName + "\" marked with the [PunRPC] attribute.");
     }
 
+    internal static void Exchange()
+    {
+        foreach (PhotonView v in views.Values.ToArray())
+        {
+            if (!v || !v.gameObject.activeInHierarchy) continue;
+            PhotonStream stream = new PhotonStream(true);
+            v.Serialize(stream);
+            if (!v.isMine) v.Serialize(stream.Reader());
+        }
+    }
+
     public void Serialize(PhotonStream stream)
     {
         foreach (MonoBehaviour b in GetComponents<MonoBehaviour>())
@@ -143,6 +155,7 @@ public static class PhotonNetwork
     public static Room room;
     public static Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
     public static List<string> sent = new List<string>();
+    static List<GameObject> instantiated = new List<GameObject>();
 
     public static void Reset()
     {
@@ -151,7 +164,9 @@ public static class PhotonNetwork
         room = null;
         prefabs.Clear();
         sent.Clear();
+        instantiated.Clear();
         PhotonView.ResetViews();
+        Host.beforeFixedUpdate = PhotonView.Exchange;
     }
 
     public static bool isMasterClient { get { return player.isMasterClient; } }
@@ -177,6 +192,7 @@ public static class PhotonNetwork
         if (pv != null) pv.owner = owner;
         GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
         if (pv != null) pv.owner = null;
+        instantiated.Add(go);
         return go;
     }
 
@@ -189,6 +205,9 @@ public static class PhotonNetwork
     {
         Debug.Log("[photon] left room " + (room == null ? "" : room.name));
         room = null;
+        foreach (GameObject go in instantiated) UnityEngine.Object.Destroy(go);
+        instantiated.Clear();
+        foreach (GameObject go in GameObject.all.Where(g => g.activeInHierarchy).ToArray()) go.SendMessage("OnLeftRoom");
     }
 }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -22,7 +23,7 @@ public class MenuTests
         {
             using (Scene s = new Scene())
             {
-                for (int i = 0; i < 200 && !s.Printed.Contains("ölümde") && !s.Printed.Contains("Exception"); i++)
+                for (Stopwatch clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 30 && !s.Printed.Contains("ölümde") && !s.Printed.Contains("Exception");)
                 {
                     s.Run("wait 0.02");
                     System.Threading.Thread.Sleep(5);
@@ -80,9 +81,9 @@ public class MenuTests
             Assert.Equal("Flag_of_Turkey", PlayerPrefs.GetString("Flag"));
             s.Run("click LanguageManager act_JP");
             Assert.Equal("Japanese", PlayerPrefs.GetString("Language"));
-        }
-        using (new Scene("TDM", false).Run("wait 0.02"))
+            s.Run("restart", "wait 0.02");
             Assert.Equal("Flag_of_Japan", Scene.Get<UISprite>("spriteFlag").spriteName);
+        }
     }
 
     [Fact]
@@ -107,12 +108,12 @@ public class MenuTests
     [Fact]
     public void TouchSettingsMoveAndSizeTheControls()
     {
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.SetFloat("joystickXpos", 0.3f);
-        PlayerPrefs.SetFloat("joystickYpos", 0.2f);
-        PlayerPrefs.SetFloat("joystickScale", 1.2f);
-        using (Scene s = new Scene("TDM", false).Run("wait 0.02"))
+        using (Scene s = new Scene())
         {
+            PlayerPrefs.SetFloat("joystickXpos", 0.3f);
+            PlayerPrefs.SetFloat("joystickYpos", 0.2f);
+            PlayerPrefs.SetFloat("joystickScale", 1.2f);
+            s.Run("restart", "wait 0.02");
             TouchController tc = CFInput.ctrl;
             Assert.Equal(0.7f, Scene.Get<UISlider>("sliderScale").value, 3);
             Assert.Equal(0.3f, tc.layoutBoxes[5].normalizedPos.x);
@@ -128,11 +129,11 @@ public class MenuTests
             s.Run("set popList value Switch Weapon", "click JoystickSettings act_PopChange", "set btnSliderX value 2", "click JoystickSettings act_btnSliderX",
                 "set btnSliderY value 1", "click JoystickSettings act_btnSliderY", "set btnScale value 0.5", "click JoystickSettings act_btnScale");
             Assert.Equal("Switch Weapon", Label("lbl_PopText"));
-            Assert.Equal(new Vector2(3f, -3.4f).ToString(), tc.GetZone("changeWeapon").posCm.ToString());
+            Assert.Equal(new Vector2(1f, -3.4f).ToString(), tc.GetZone("changeWeapon").posCm.ToString());
             Assert.Equal(2f, tc.GetZone("changeWeapon").sizeCm.y);
-            Assert.Equal(3.3f, tc.GetZone("changeWeapon").layoutPos.x, 3);
+            Assert.Equal(1.3f, tc.GetZone("changeWeapon").layoutPos.x, 3);
             s.Run("set popList value Grenade", "set btnSliderX value 0", "click JoystickSettings act_btnSliderX", "click JoystickSettings act_btnScale");
-            Assert.Equal(3f, tc.GetZone("changeWeapon").posCm.x);
+            Assert.Equal(1f, tc.GetZone("changeWeapon").posCm.x);
             Assert.Equal(new Vector2(0, 0).ToString(), tc.GetZone("Throw").posCm.ToString());
             s.Run("click JoystickSettings act_DefaultSettings");
             Assert.Equal(new Vector2(0, -6.8f).ToString(), tc.GetZone("Throw").posCm.ToString());

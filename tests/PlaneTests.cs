@@ -81,6 +81,11 @@ public class PlaneTests
             Assert.Equal(-1f, engines.throttleInput);
             s.Run("wait 8");
             Assert.True(rudder.disabled && rudder.disableGui);
+            s.Run("key K", "wait 6");
+            Assert.Equal(0f, Plane.transform.position.y);
+            GameObject.Find("Player1").transform.position = Plane.transform.position - Vector3.forward * 3f;
+            s.Run("wait 0.1", "key K");
+            Assert.Equal(GameObject.Find("Player1"), Plane.GetComponent<PlaneDriver>().driver);
         }
     }
 
@@ -133,7 +138,7 @@ public class PlaneTests
     [Fact]
     public void ASecondCopyMovesTowardsThePoseTheFirstWrites()
     {
-        using (Scene s = Scene.Boarded("20 0 -4").Run("hold Alpha0", "wait 3"))
+        using (Scene s = Scene.Boarded("20 0 -4"))
         {
             GameObject copy = (GameObject)Object.Instantiate(Plane);
             copy.GetComponent<PhotonView>().owner = PhotonNetwork.FindPlayer(2);
@@ -141,11 +146,9 @@ public class PlaneTests
             copy.GetComponent<AircraftControl>().enabled = false;
             copy.transform.position = new Vector3(0, 0, 0);
             Plane.GetComponent<PlaneMoveNetwork>().planeHealth = 60f;
-            Scene.Sync(Plane, copy);
-            Vector3 target = Plane.transform.position;
-            s.Run("wait 1");
+            Scene.Sync(Plane, copy, 1f);
             Assert.Equal(60f, copy.GetComponent<PlaneMoveNetwork>().planeHealth);
-            Assert.True(Vector3.Distance(copy.transform.position, target) < 1f);
+            Assert.True(Vector3.Distance(copy.transform.position, Plane.transform.position) < 1f);
         }
     }
 

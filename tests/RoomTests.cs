@@ -24,7 +24,7 @@ public class RoomTests
     [Fact]
     public void FirstEntryHidesTheCloseButtonsAndOpensTheBoardInTheRoomsMode()
     {
-        using (new Scene("TDM").Run("wait 0.1"))
+        using (Scene s = new Scene().Run("wait 0.1"))
         {
             Assert.False(Active("btn_Close"));
             Assert.False(Active("btn_AlphaClose"));
@@ -33,9 +33,7 @@ public class RoomTests
             Assert.False(Active("menu_ffa"));
             Assert.Equal("Team Deathmatch", Label("lbl_GameMode"));
             Assert.Equal("WW2 Room", Label("lbl_RoomName"));
-        }
-        using (new Scene("FFA", false).Run("wait 0.1"))
-        {
+            s.Run("restart FFA", "wait 0.1");
             Assert.True(Active("btn_Close"));
             Assert.True(Active("menu_ffa") && Active("board_DM"));
             Assert.False(Active("menu_tdm"));
@@ -70,7 +68,7 @@ public class RoomTests
     [Fact]
     public void TheBoardListsEveryPlayerAndClosesAndTheRoomCanBeLeft()
     {
-        using (Scene s = new Scene().Run("wait 0.1", "click RoomNGUI_Controller act_DeltaJoin", "wait 0.1"))
+        using (Scene s = Scene.Joined())
         {
             PhotonNetwork.players[1].customProperties["Kills"] = 4;
             s.Run("click RoomNGUI_Controller act_GamePlay_Pause", "wait 0.2");
@@ -92,6 +90,10 @@ public class RoomTests
             Assert.Null(PhotonNetwork.room);
             Assert.True(Room.leavingRoom);
             Assert.Contains("left room WW2 Room", s.Printed);
+            s.Run("wait 1");
+            Assert.Contains("[scene] _MaintMenu", s.Printed);
+            Assert.All(new[] { "Player1", "Player2", "Player3" }, name => Assert.Null(GameObject.FindAny(name)));
+            Assert.DoesNotContain("Exception", s.Printed);
         }
     }
 

@@ -11,9 +11,9 @@ public class Scene : IDisposable
     readonly StringWriter output = new StringWriter();
     readonly TextWriter console = Console.Out;
 
-    public Scene(string mode = "TDM", bool clearPrefs = true)
+    public Scene(string mode = "TDM")
     {
-        if (clearPrefs) PlayerPrefs.DeleteAll();
+        PlayerPrefs.DeleteAll();
         Console.SetOut(output);
         GameScene.Build(mode);
     }
@@ -36,11 +36,19 @@ public class Scene : IDisposable
         return Joined().Run("place Player1 " + place, "wait 0.1", "key K", "wait 1.1");
     }
 
-    public static void Sync(GameObject from, GameObject to)
+    /// <summary>Runs frames while the other client that owns <paramref name="to"/> writes the state of <paramref name="from"/>.</summary>
+    public static void Sync(GameObject from, GameObject to, float seconds)
     {
-        PhotonStream stream = new PhotonStream(true);
-        from.GetComponent<PhotonView>().Serialize(stream);
-        to.GetComponent<PhotonView>().Serialize(stream.Reader());
+        Action exchange = Host.beforeFixedUpdate;
+        Host.beforeFixedUpdate = () =>
+        {
+            exchange();
+            PhotonStream stream = new PhotonStream(true);
+            from.GetComponent<PhotonView>().Serialize(stream);
+            to.GetComponent<PhotonView>().Serialize(stream.Reader());
+        };
+        Program.Frames(seconds);
+        Host.beforeFixedUpdate = exchange;
     }
 
     public static T Get<T>(string name)

@@ -53,6 +53,11 @@ public class SoldierTests
             Assert.True(Room.ourPlayer);
             Assert.Equal(1, PhotonNetwork.player.customProperties["Team"]);
             Assert.Equal(100, Prop(1, "PlayerHP"));
+            EncryptedPlayerPrefs.SetString("oluReklam", "0");
+            s.Run("rpc Player1 DamageRemote 150,150,2 1", "wait 0.02");
+            Assert.Equal(2, EncryptedPlayerPrefs.GetInt("deaths"));
+            Assert.Equal(1, Prop(1, "Kills"));
+            Assert.DoesNotContain("reklam sayac2", s.Printed);
         }
     }
 
@@ -113,7 +118,8 @@ public class SoldierTests
             Assert.True(bomb);
             Assert.True(bomb.GetComponent<PhotonView>().isMine);
             Assert.True(bomb.GetComponent<Rigidbody>().velocity.z > 20f);
-            Assert.Contains("[audio] sfx_Bomb", s.Printed);
+            s.Run("key J");
+            Assert.Single(s.Printed.Split("[audio] sfx_Bomb")[1..]);
             TouchZone zone = CFInput.ctrl.GetZone("Throw");
             Assert.True(zone.hidden && zone.disableGui);
             Scene.Get<PlayerTankManager>("Player1").inVehicle = true;

@@ -153,8 +153,7 @@ public class TankTests
             copy.GetComponent<PhotonView>().owner = PhotonNetwork.FindPlayer(2);
             Vector3 start = copy.transform.position = new Vector3(0, 0, 0);
             s.Run("axis Vertical 0", "wait 0.02");
-            Scene.Sync(Tank, copy);
-            s.Run("wait 0.5");
+            Scene.Sync(Tank, copy, 0.5f);
             Assert.Equal(Health.tankHealth, copy.GetComponent<TankMoveNetwork>().tankHealth);
             Assert.True(Vector3.Distance(copy.transform.position, Tank.transform.position) < Vector3.Distance(start, Tank.transform.position) / 2f);
         }

@@ -98,8 +98,7 @@ public class TurretTests
             copy.GetComponent<TurrentDriver>().driver = GameObject.Find("Player2");
             s.Run("wait 0.02");
             Turret.GetComponent<TurrentNetworkMove>().turrentHealth = 55f;
-            Scene.Sync(Turret, copy);
-            s.Run("wait 1");
+            Scene.Sync(Turret, copy, 1f);
             TurrentSystem original = Turret.GetComponent<TurrentSystem>(), remote = copy.GetComponent<TurrentSystem>();
             Assert.Equal(55f, copy.GetComponent<TurrentNetworkMove>().turrentHealth);
             Assert.True(Quaternion.Dot(original.gunBase.rotation, remote.gunBase.rotation) > 0.9999f);
@@ -140,8 +139,7 @@ public class TurretTests
             GameObject copy = (GameObject)Object.Instantiate(zeppelin);
             copy.transform.position = new Vector3(0, 0, 0);
             PhotonNetwork.player.isMasterClient = false;
-            Scene.Sync(zeppelin, copy);
-            s.Run("wait 1");
+            Scene.Sync(zeppelin, copy, 1f);
             Assert.True(Vector3.Distance(copy.transform.position, new Vector3(10, 60, 0)) < 1f);
         }
     }

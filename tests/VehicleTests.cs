@@ -19,7 +19,9 @@ public class VehicleTests
         using (Scene s = Scene.Joined())
         {
             GameObject vehicle = GameObject.Find(name), other = GameObject.Find("Player2");
-            s.Run("rpc " + name + " EnterVehicle " + other.GetComponent<PhotonView>().viewID + " 2", "place Player1 " + facing, "wait 0.1", "key K");
+            Vector3 place = vehicle.transform.position;
+            s.Run("rpc " + name + " EnterVehicle " + other.GetComponent<PhotonView>().viewID + " 2", "wait 1", "place Player1 " + facing, "wait 0.1", "key K");
+            Assert.Equal(place, vehicle.transform.position);
             Assert.False(other.transform.Find("son").gameObject.activeSelf);
             Assert.True(CFInput.ctrl.GetZone("Drive").disabled);
             Assert.Equal(other, Driver(vehicle));
