@@ -141,10 +141,7 @@ public class PhotonView : MonoBehaviour
     public void Serialize(PhotonStream stream)
     {
         foreach (MonoBehaviour b in GetComponents<MonoBehaviour>())
-        {
-            MethodInfo m = b.GetType().GetMethod("OnPhotonSerializeView");
-            if (m != null) Host.Call(b, m, new object[] { stream, new PhotonMessageInfo { sender = owner } });
-        }
+            Host.Call(b, "OnPhotonSerializeView", stream, new PhotonMessageInfo { sender = owner });
     }
 }
 
