@@ -16,6 +16,12 @@ public class GameServices_Manager : MonoBehaviour {
 		UM_GameServiceManager.ActionScoreSubmitted += HandleActionScoreSubmitted;
 	}
 
+	void OnDestroy () {
+		UM_GameServiceManager.OnPlayerConnected -= OnPlayerConnected;
+		UM_GameServiceManager.OnPlayerDisconnected -= OnPlayerDisconnected;
+		UM_GameServiceManager.ActionScoreSubmitted -= HandleActionScoreSubmitted;
+	}
+
 	public void act_ShowLeaderBoards () {
 		SA_Singleton<UM_GameServiceManager>.Instance.ShowLeaderBoardsUI ();
 

@@ -18,12 +18,12 @@ public class JoystickSettingsManager : MonoBehaviour
 
     void Start()//sticking the buttons to the correct button value
     {
-        sliderX.value = PlayerPrefs.GetFloat("joystickXpos");
-        sliderY.value = PlayerPrefs.GetFloat("joystickYpos");
-        sliderScale.value = PlayerPrefs.GetFloat("joystickScale") - 0.5f; //0.5f is middle scale
+        sliderX.value = PlayerPrefs.GetFloat("joystickXpos", 0.49f);
+        sliderY.value = PlayerPrefs.GetFloat("joystickYpos", 0.49f);
+        sliderScale.value = PlayerPrefs.GetFloat("joystickScale", 1f) - 0.5f; //0.5f is middle scale
 
         //Move
-        joystick.layoutBoxes[5] = new TouchController.LayoutBox("Bottom-Right-Qrtr", PlayerPrefs.GetFloat("joystickXpos"), PlayerPrefs.GetFloat("joystickYpos"), 0.5f, 0.5f, TouchController.LayoutAnchor.BOTTOM_RIGHT);
+        joystick.layoutBoxes[5] = new TouchController.LayoutBox("Bottom-Right-Qrtr", PlayerPrefs.GetFloat("joystickXpos", 0.49f), PlayerPrefs.GetFloat("joystickYpos", 0.49f), 0.5f, 0.5f, TouchController.LayoutAnchor.BOTTOM_RIGHT);
 
         TouchZone leftFire = CFInput.ctrl.GetZone("FireLeft");
 
@@ -46,7 +46,7 @@ public class JoystickSettingsManager : MonoBehaviour
         PlayerPrefs.SetFloat("joystickXpos", sliderX.value);
 
         //Move
-        joystick.layoutBoxes[5] = new TouchController.LayoutBox("Bottom-Right-Qrtr", PlayerPrefs.GetFloat("joystickXpos"), PlayerPrefs.GetFloat("joystickYpos"), 0.5f, 0.5f, TouchController.LayoutAnchor.BOTTOM_RIGHT);
+        joystick.layoutBoxes[5] = new TouchController.LayoutBox("Bottom-Right-Qrtr", PlayerPrefs.GetFloat("joystickXpos"), PlayerPrefs.GetFloat("joystickYpos", 0.49f), 0.5f, 0.5f, TouchController.LayoutAnchor.BOTTOM_RIGHT);
 
         //Evaluate everything
         joystick.Layout();
@@ -57,7 +57,7 @@ public class JoystickSettingsManager : MonoBehaviour
         PlayerPrefs.SetFloat("joystickYpos", sliderY.value);
 
         //Move
-        joystick.layoutBoxes[5] = new TouchController.LayoutBox("Bottom-Right-Qrtr", PlayerPrefs.GetFloat("joystickXpos"), PlayerPrefs.GetFloat("joystickYpos"), 0.5f, 0.5f, TouchController.LayoutAnchor.BOTTOM_RIGHT);
+        joystick.layoutBoxes[5] = new TouchController.LayoutBox("Bottom-Right-Qrtr", PlayerPrefs.GetFloat("joystickXpos", 0.49f), PlayerPrefs.GetFloat("joystickYpos"), 0.5f, 0.5f, TouchController.LayoutAnchor.BOTTOM_RIGHT);
 
         //Evaluate everything
         joystick.Layout();
@@ -129,6 +129,7 @@ public class JoystickSettingsManager : MonoBehaviour
         //Setting Defaults
         PlayerPrefs.SetFloat("joystickXpos", 0.49f);
         PlayerPrefs.SetFloat("joystickYpos", 0.49f);
+        PlayerPrefs.SetFloat("joystickScale", 1f);
 
         /*****************DEFAULT TOUCHBUTTON POSITION******************/
 
@@ -231,6 +232,11 @@ public class JoystickSettingsManager : MonoBehaviour
         leftFire.sizeCm.y = (PlayerPrefs.GetFloat("fireLeftScale"));
         leftFire.posCm.y = (PlayerPrefs.GetFloat("fireLeftY"));
         leftFire.posCm.x = (PlayerPrefs.GetFloat("fireLeftX"));
+
+        sliderX.value = PlayerPrefs.GetFloat("joystickXpos");
+        sliderY.value = PlayerPrefs.GetFloat("joystickYpos");
+        sliderScale.value = PlayerPrefs.GetFloat("joystickScale") - 0.5f;
+        joystick.releasedZoneScale = PlayerPrefs.GetFloat("joystickScale");
 
         //Evaluate
         joystick.layoutBoxes[5] = new TouchController.LayoutBox("Bottom-Right-Qrtr", PlayerPrefs.GetFloat("joystickXpos"), PlayerPrefs.GetFloat("joystickYpos"), 0.5f, 0.5f, TouchController.LayoutAnchor.BOTTOM_RIGHT);

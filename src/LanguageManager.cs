@@ -14,7 +14,7 @@ public class LanguageManager : MonoBehaviour
         EncryptedPlayerPrefs.keys[3] = "KEY_PLACEHOLDER_3";
         EncryptedPlayerPrefs.keys[4] = "KEY_PLACEHOLDER_4";
 
-        if (!EncryptedPlayerPrefs.HasKey("Language"))
+        if (!EncryptedPlayerPrefs.HasKey("Flag"))
             EncryptedPlayerPrefs.SetString("Flag", "Flag_of_England"); //Default Language
 
 

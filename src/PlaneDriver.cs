@@ -37,6 +37,7 @@ public class PlaneDriver : MonoBehaviour
 	IEnumerator setUIprocess()
 	{
 		yield return new WaitForSeconds(1);
+		if(driver==null) yield break;
 		
 		vehicleUI=GetComponent<VehicleUIManager>();
 

@@ -39,7 +39,7 @@ public class PlaneInput : MonoBehaviour
         }
 
 		//Close Wing rudder
-		if(GetComponent<AircraftControl>().speed<15 && planeRudder.Enabled())
+		if(GetComponent<AircraftControl>().speed<10 && planeRudder.Enabled())
         {
             planeRudder.DisableGUI();
             planeRudder.Disable();

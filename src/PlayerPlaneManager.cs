@@ -70,6 +70,8 @@ public class PlayerPlaneManager : MonoBehaviour {
 			
 				if(_actionZone.disableGui && hit.transform.gameObject.GetComponentInParent<PlaneDriver>().driver == null)
 				{
+		        _actionZone.pressedImg = actionImg;
+        		_actionZone.releasedImg = actionImg;
 
                 _actionZone.Enable(true);
                 _actionZone.EnableGUI();

@@ -118,9 +118,10 @@ public class PlayerUIManager : MonoBehaviour {
             _rank = "General of the Army";
         }
 
-        EncryptedPlayerPrefs.SetString("rank", _rank);
+        if (GetComponent<PhotonView>().isMine)
+            EncryptedPlayerPrefs.SetString("rank", _rank);
 
-        string RankFinal = EncryptedPlayerPrefs.GetString("rank").Replace(" ", "-");
+        string RankFinal = _rank.Replace(" ", "-");
 
         rankIcon.spriteName = RankFinal;
     }

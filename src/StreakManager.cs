@@ -46,7 +46,7 @@ public class StreakManager : MonoBehaviour {
         }
         else if (streakCount >= 4)
         {
-            int rand = Random.Range(0, 5);
+            int rand = Random.Range(1, 5);
             if (rand == 1)
             {
                 audioSource.PlayOneShot(dominating);

@@ -40,6 +40,7 @@ public class TankDriver : MonoBehaviour
     IEnumerator setUIprocess()
     {
         yield return new WaitForSeconds(1f);
+        if (driver == null) yield break;
 
         vehicleUI = GetComponent<VehicleUIManager>();
 

@@ -26,6 +26,7 @@ public class TankGunInput : MonoBehaviour
             GetComponent<Rigidbody>().AddForce(-transform.forward * gunController.recoilForce, ForceMode.VelocityChange);
             
             gunController.loadingTime = 0.0f;
+            gunController.ammo--;
 
             print("tank ateş");
         }

@@ -8,7 +8,7 @@ public class TankHitPlayer : MonoBehaviour
     {
         if (col.gameObject.GetComponent<PlayerNetwork>() != null && 
              GetComponent<RTCTankController>().rpm > killRpm &&
-             GetComponent<TankDriver>().driver != null)
+             GetComponent<TankDriver>().driver != null && GetComponent<PhotonView>().isMine)
         {
             col.gameObject.GetComponent<PhotonView>().RPC("DamageRemote", PhotonTargets.All, new[] { 150, 150, 2 }, GetComponent<PhotonView>().owner.ID);
             col.gameObject.GetComponent<CharacterController>().enabled = false;

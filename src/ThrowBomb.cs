@@ -14,7 +14,8 @@ public class ThrowBomb : MonoBehaviour
 
     void Update()
     {
-        if (CFInput.GetKeyDown(KeyCode.J))
+        if (CFInput.GetKeyDown(KeyCode.J) && !CFInput.ctrl.GetZone("Throw").hidden && !GetComponent<PlayerTankManager>().inVehicle &&
+            !GetComponent<PlayerPlaneManager>().inVehicle && !GetComponent<PlayerTurrentManager>().inVehicle)
         {
             sendBomb();
         }

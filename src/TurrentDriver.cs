@@ -34,6 +34,7 @@ public class TurrentDriver : MonoBehaviour {
     IEnumerator setUIprocess()
     {
         yield return new WaitForSeconds(1);
+        if (driver == null) yield break;
 
         vehicleUI = GetComponent<VehicleUIManager>();
         vehicleUI.lbl_name.text = driver.name;

@@ -46,7 +46,8 @@ public class VersionControl : MonoBehaviour {
         WWW www = new WWW("http://config.example//ww2/kacolum.txt");
         yield return www;
 
-        EncryptedPlayerPrefs.SetInt("kacOlum", int.Parse(www.text));
+        if (int.TryParse(www.text, out int kacOlum))
+            EncryptedPlayerPrefs.SetInt("kacOlum", kacOlum);
         StartCoroutine(getDeathAdState());
     }
     IEnumerator getDeathAdState()

@@ -52,17 +52,18 @@ public class MenuTests
     }
 
     [Fact]
-    public void TheStartupCheckStopsOnABadConfigValueAndWithoutAConnection()
+    public void TheStartupCheckGoesOnPastABadConfigValueAndStopsWithoutAConnection()
     {
         string root = Directory.CreateTempSubdirectory().FullName;
         Directory.CreateDirectory(Path.Combine(root, "ww2"));
         File.WriteAllText(Path.Combine(root, "ww2", "menureklam.txt"), "0");
         File.WriteAllText(Path.Combine(root, "ww2", "kacolum.txt"), "three");
         string result = StartThroughProxy(18182, root);
-        Assert.StartsWith("Checking Connection...|", result);
+        Assert.StartsWith("Loading...|", result);
         Assert.Equal("0", PlayerPrefs.GetString("menuReklam"));
-        Assert.Contains("FormatException", result);
-        Assert.DoesNotContain("_MaintMenu", result);
+        Assert.False(PlayerPrefs.HasKey("kacOlum"));
+        Assert.DoesNotContain("Exception", result);
+        Assert.Contains("[scene] _MaintMenu", result);
         using (new Scene().Run("wait 0.02"))
             Assert.Equal("No Internet Connection", Label("lbl_ConnectionText"));
     }
@@ -139,6 +140,9 @@ public class MenuTests
             Assert.Equal(new Vector2(0, -6.8f).ToString(), tc.GetZone("Throw").posCm.ToString());
             Assert.Equal(new Vector2(-3, -3).ToString() + "2.4", tc.GetZone("Fire").posCm.ToString() + tc.GetZone("Fire").sizeCm.x);
             Assert.Equal(0.49f, tc.layoutBoxes[5].normalizedPos.x);
+            Assert.Equal(0.49f, Scene.Get<UISlider>("sliderY").value);
+            Assert.Equal(0.5f, Scene.Get<UISlider>("sliderScale").value);
+            Assert.Equal(1f, tc.releasedZoneScale);
         }
     }
 

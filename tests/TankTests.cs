@@ -152,8 +152,9 @@ public class TankTests
             copy.name = "TankCopy";
             copy.GetComponent<PhotonView>().owner = PhotonNetwork.FindPlayer(2);
             Vector3 start = copy.transform.position = new Vector3(0, 0, 0);
-            s.Run("axis Vertical 0", "wait 0.02");
+            s.Run("axis Vertical 0", "place Player2 0 0 5", "wait 0.02");
             Scene.Sync(Tank, copy, 0.5f);
+            Assert.Equal(100, PhotonNetwork.FindPlayer(2).customProperties["PlayerHP"]);
             Assert.Equal(Health.tankHealth, copy.GetComponent<TankMoveNetwork>().tankHealth);
             Assert.True(Vector3.Distance(copy.transform.position, Tank.transform.position) < Vector3.Distance(start, Tank.transform.position) / 2f);
         }
