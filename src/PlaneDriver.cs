@@ -129,8 +129,8 @@ public class PlaneDriver : MonoBehaviour
 		}
 		else//Local user entering
 		{
-			GetComponent<UnityEngine.Rigidbody>().isKinematic=false;
-			GetComponent<UnityEngine.Rigidbody>().useGravity=true;
+			GetComponent<Rigidbody>().isKinematic=false;
+			GetComponent<Rigidbody>().useGravity=true;
 
 			//Fix weird parent issue
 			Vector3 initialPos = driver.transform.position;

@@ -14,7 +14,7 @@ public class PlaneHitPlayer : MonoBehaviour {
                 && GetComponent<AircraftControl>().speed > killingSpeed)
         {
             int[] data = { 150, 150, 2 }; //WeaponId, Damage, Damage Type
-            col.gameObject.GetComponent<PhotonView>().RPC("DamageRemote", PhotonTargets.All, (object)data, this.GetComponent<PhotonView>().owner.ID);
+            col.gameObject.GetComponent<PhotonView>().RPC("DamageRemote", PhotonTargets.All, data, this.GetComponent<PhotonView>().owner.ID);
         }
         else
         {

@@ -95,7 +95,7 @@ public class PlaneShootingSystem : MonoBehaviour {
 		        if (go.tag == "Body")
                 {
                     int[] data = { 45, 90, 2 }; //WeaponId, Damage, Damage Type
-                    go.GetComponentInParent<PhotonView>().RPC("DamageRemote", PhotonTargets.All, (object)data, this.GetComponent<PhotonView>().owner.ID);
+                    go.GetComponentInParent<PhotonView>().RPC("DamageRemote", PhotonTargets.All, data, this.GetComponent<PhotonView>().owner.ID);
                     print("Do damage to Human");
 		        } else
 		        if(go.tag=="PlaneCol") {
