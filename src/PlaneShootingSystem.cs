@@ -29,14 +29,14 @@ public class PlaneShootingSystem : MonoBehaviour {
                 {
                     if (GetComponent<PhotonView>().isMine)
                     {
-                        GameObject bloodClone = Instantiate(bloodSplatter, hit.point, Quaternion.LookRotation(hit.normal)) as GameObject;
+                        Instantiate(bloodSplatter, hit.point, Quaternion.LookRotation(hit.normal));
                     }
                 }
                 else
                 {
                     if (GetComponent<PhotonView>().isMine)
                     {
-                        GameObject bulletFXClone = Instantiate(bulletFX, hit.point, Quaternion.LookRotation(hit.normal)) as GameObject;
+                        Instantiate(bulletFX, hit.point, Quaternion.LookRotation(hit.normal));
                     }
                 }
 
@@ -57,14 +57,14 @@ public class PlaneShootingSystem : MonoBehaviour {
                 {
                     if (GetComponent<PhotonView>().isMine)
                     {
-                        GameObject bloodClone = Instantiate(bloodSplatter, hit.point, Quaternion.LookRotation(hit.normal)) as GameObject;
+                        Instantiate(bloodSplatter, hit.point, Quaternion.LookRotation(hit.normal));
                     }
                 }
                 else
                 {
                     if (GetComponent<PhotonView>().isMine)
                     {
-                        GameObject bulletFXClone = Instantiate(bulletFX, hit.point, Quaternion.LookRotation(hit.normal)) as GameObject;
+                        Instantiate(bulletFX, hit.point, Quaternion.LookRotation(hit.normal));
                     }
                 }
                 

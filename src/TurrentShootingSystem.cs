@@ -47,11 +47,11 @@ public class TurrentShootingSystem : MonoBehaviour {
         {
             if (hit.collider.gameObject.tag == "Body")
             {
-                GameObject go = Instantiate(bloodSplatter, hit.point, Quaternion.LookRotation(hit.normal)) as GameObject;
+                Instantiate(bloodSplatter, hit.point, Quaternion.LookRotation(hit.normal));
             }
             else
             {
-                GameObject go = Instantiate(bulletFX, hit.point, Quaternion.LookRotation(hit.normal)) as GameObject;
+                Instantiate(bulletFX, hit.point, Quaternion.LookRotation(hit.normal));
             }
 
             DoDamage(hit.collider.gameObject);
