@@ -107,10 +107,10 @@ public class PlayerPlaneManager : MonoBehaviour {
 		planeGas.EnableGUI();
 		TouchZone _changeWeaponZone = CFInput.ctrl.GetZone("changeWeapon");
 		_changeWeaponZone.DisableGUI();
-		TouchZone _jumpZone = CFInput.ctrl.GetZone("Throw");
+		TouchZone _throwZone = CFInput.ctrl.GetZone("Throw");
+		_throwZone.DisableGUI();
+		TouchZone _jumpZone = CFInput.ctrl.GetZone("Jump");
 		_jumpZone.DisableGUI();
-		TouchZone _jumpZone2 = CFInput.ctrl.GetZone("Jump");
-		_jumpZone2.DisableGUI();
 		TouchZone _reloadZone = CFInput.ctrl.GetZone("Reload");
 		_reloadZone.DisableGUI();
 		TouchZone _aimZone = CFInput.ctrl.GetZone("Aim");
@@ -138,8 +138,8 @@ public class PlayerPlaneManager : MonoBehaviour {
 		planeRudder.Disable();
 		TouchZone _changeWeaponZone = CFInput.ctrl.GetZone("changeWeapon");
 		_changeWeaponZone.EnableGUI();
-		TouchZone _jumpZone2 = CFInput.ctrl.GetZone("Jump");
-		_jumpZone2.EnableGUI();
+		TouchZone _jumpZone = CFInput.ctrl.GetZone("Jump");
+		_jumpZone.EnableGUI();
 		TouchZone _reloadZone = CFInput.ctrl.GetZone("Reload");
 		_reloadZone.EnableGUI();
 		TouchZone _aimZone = CFInput.ctrl.GetZone("Aim");
@@ -170,8 +170,8 @@ public class PlayerPlaneManager : MonoBehaviour {
 		plane.GetComponentInChildren<Prop>().enabled = true;
 		foreach(VehicleWheel wheel in plane.GetComponentsInChildren<VehicleWheel>())		
 			wheel.enabled = true;		
-		foreach(RollSound wheel in plane.GetComponentsInChildren<RollSound>())		
-			wheel.enabled = true;
+		foreach(RollSound rollSound in plane.GetComponentsInChildren<RollSound>())		
+			rollSound.enabled = true;
 		foreach(AudioSource source in plane.GetComponentsInChildren<AudioSource>())		
 			source.enabled = true;
 		foreach(Aerofoil aerofoil in plane.GetComponentsInChildren<Aerofoil>())		
@@ -211,8 +211,8 @@ public class PlayerPlaneManager : MonoBehaviour {
 		plane.GetComponentInChildren<Prop>().enabled = false;
 		foreach(VehicleWheel wheel in plane.GetComponentsInChildren<VehicleWheel>())		
 			wheel.enabled = false;		
-		foreach(RollSound wheel in plane.GetComponentsInChildren<RollSound>())		
-			wheel.enabled = false;
+		foreach(RollSound rollSound in plane.GetComponentsInChildren<RollSound>())		
+			rollSound.enabled = false;
 		foreach(AudioSource source in plane.GetComponentsInChildren<AudioSource>())		
 			source.enabled = false;
 		foreach(Aerofoil aerofoil in plane.GetComponentsInChildren<Aerofoil>())		

@@ -94,29 +94,29 @@ public class PlayerTankManager : MonoBehaviour
 		// The delay of 0.1 seconds lets the touch controller be ready before zones are looked up.
 		yield return new WaitForSeconds(0.1f);
 		
-		TouchZone tz = CFInput.ctrl.GetZone("changeWeapon");
-		tz.DisableGUI();
+		TouchZone changeWeaponZone = CFInput.ctrl.GetZone("changeWeapon");
+		changeWeaponZone.DisableGUI();
 		
-		TouchZone tz1 = CFInput.ctrl.GetZone("Throw");
-		tz1.DisableGUI();
+		TouchZone throwZone = CFInput.ctrl.GetZone("Throw");
+		throwZone.DisableGUI();
 		
-		TouchZone tz2 = CFInput.ctrl.GetZone("Jump");
-		tz2.DisableGUI();
+		TouchZone jumpZone = CFInput.ctrl.GetZone("Jump");
+		jumpZone.DisableGUI();
 		
-		TouchZone tz3 = CFInput.ctrl.GetZone("Reload");
-		tz3.DisableGUI();
+		TouchZone reloadZone = CFInput.ctrl.GetZone("Reload");
+		reloadZone.DisableGUI();
 		
-		TouchZone tz4 = CFInput.ctrl.GetZone("Aim");
-		tz4.DisableGUI();
+		TouchZone aimZone = CFInput.ctrl.GetZone("Aim");
+		aimZone.DisableGUI();
 		
-		TouchZone tz5 = CFInput.ctrl.GetZone("Drive");
-		tz5.pressedImg = leaveImg;
-		tz5.releasedImg = leaveImg;
-		tz5.EnableGUI();
+		TouchZone driveZone = CFInput.ctrl.GetZone("Drive");
+		driveZone.pressedImg = leaveImg;
+		driveZone.releasedImg = leaveImg;
+		driveZone.EnableGUI();
 		
-		TouchZone tz6 = CFInput.ctrl.GetZone("FireLeft");
-		tz6.DisableGUI();
-		tz6.Disable();
+		TouchZone fireLeftZone = CFInput.ctrl.GetZone("FireLeft");
+		fireLeftZone.DisableGUI();
+		fireLeftZone.Disable();
 	}
 	
 	IEnumerator ShowPlayerJoystick ()
@@ -133,26 +133,26 @@ public class PlayerTankManager : MonoBehaviour
 		tStickRudder.DisableGUI();
 		tStickRudder.Disable();
 
-		TouchZone tz = CFInput.ctrl.GetZone("changeWeapon");
-		tz.EnableGUI();
+		TouchZone changeWeaponZone = CFInput.ctrl.GetZone("changeWeapon");
+		changeWeaponZone.EnableGUI();
 		
-		TouchZone tz2 = CFInput.ctrl.GetZone("Jump");
-		tz2.EnableGUI();
+		TouchZone jumpZone = CFInput.ctrl.GetZone("Jump");
+		jumpZone.EnableGUI();
 		
-		TouchZone tz3 = CFInput.ctrl.GetZone("Reload");
-		tz3.EnableGUI();
+		TouchZone reloadZone = CFInput.ctrl.GetZone("Reload");
+		reloadZone.EnableGUI();
 		
-		TouchZone tz4 = CFInput.ctrl.GetZone("Aim");
-		tz4.EnableGUI();
+		TouchZone aimZone = CFInput.ctrl.GetZone("Aim");
+		aimZone.EnableGUI();
 
 		// The left fire button is shown only when the saved setting is 1.
 		if( PlayerPrefs.GetInt("leftFireButton") == 1)
 		{
 
 
-		TouchZone tz5 = CFInput.ctrl.GetZone("FireLeft");
-		tz5.Enable();
-		tz5.EnableGUI();
+		TouchZone fireLeftZone = CFInput.ctrl.GetZone("FireLeft");
+		fireLeftZone.Enable();
+		fireLeftZone.EnableGUI();
 		}
 	}
 

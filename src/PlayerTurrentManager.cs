@@ -84,10 +84,10 @@ public class PlayerTurrentManager : MonoBehaviour {
     {
         yield return new WaitForSeconds(0.1f);
 
-        TouchStick planeMove = CFInput.ctrl.GetStick("Walk");
-        planeMove.EnableGUI();
-        TouchZone zone = CFInput.ctrl.GetZone("changeWeapon");
-        zone.DisableGUI();
+        TouchStick turrentMove = CFInput.ctrl.GetStick("Walk");
+        turrentMove.EnableGUI();
+        TouchZone changeWeaponZone = CFInput.ctrl.GetZone("changeWeapon");
+        changeWeaponZone.DisableGUI();
         TouchZone throwZone = CFInput.ctrl.GetZone("Throw");
         throwZone.DisableGUI();
         TouchZone jumpZone = CFInput.ctrl.GetZone("Jump");
@@ -110,10 +110,10 @@ public class PlayerTurrentManager : MonoBehaviour {
     {
         yield return new WaitForSeconds(0.1f);
 
-        TouchStick planeMove = CFInput.ctrl.GetStick("Walk");
-        planeMove.DisableGUI();
-        TouchZone zone = CFInput.ctrl.GetZone("changeWeapon");
-        zone.EnableGUI();
+        TouchStick turrentMove = CFInput.ctrl.GetStick("Walk");
+        turrentMove.DisableGUI();
+        TouchZone changeWeaponZone = CFInput.ctrl.GetZone("changeWeapon");
+        changeWeaponZone.EnableGUI();
         TouchZone jumpZone = CFInput.ctrl.GetZone("Jump");
         jumpZone.EnableGUI();
         TouchZone reload = CFInput.ctrl.GetZone("Reload");
