@@ -80,9 +80,9 @@ public class TankDriver : MonoBehaviour
         else
         {
             Transform driverTransform = PhotonView.Find(viewId).gameObject.transform;
-            Vector3 tankPos = driverTransform.position;
-            Vector3 tankPosPlaceholder = new Vector3(tankPos.x, 1000, tankPos.z);
-            driverTransform.position = tankPosPlaceholder;
+            Vector3 initialPos = driverTransform.position;
+            Vector3 newPos = new Vector3(initialPos.x, 1000, initialPos.z);
+            driverTransform.position = newPos;
             driverTransform.gameObject.GetComponent<FPSController>().gravity = -1;
         }
 

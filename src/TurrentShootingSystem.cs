@@ -12,7 +12,7 @@ public class TurrentShootingSystem : MonoBehaviour {
     public AudioSource fireSoundSource;
     public AudioClip fireSFX;
 
-    int control;
+    int recoilState;
     [SerializeField]
     Transform stayPos;
     [SerializeField]
@@ -28,11 +28,11 @@ public class TurrentShootingSystem : MonoBehaviour {
 
     void Update()
     {
-        if (control == 1)
+        if (recoilState == 1)
         {
             ts.weapon.position = Vector3.Lerp(ts.weapon.position, coilPos.position, Time.deltaTime * 15);
         }
-        else if (control == 2)
+        else if (recoilState == 2)
         {
             ts.weapon.position = Vector3.Lerp(ts.weapon.position, stayPos.position, Time.deltaTime * 15);
         }
@@ -63,7 +63,7 @@ public class TurrentShootingSystem : MonoBehaviour {
             StartCoroutine(MuzzleFX(muzzle));
         }
 
-        control = 1;
+        recoilState = 1;
 
         fireSoundSource.PlayOneShot(fireSFX);
 
@@ -109,6 +109,6 @@ public class TurrentShootingSystem : MonoBehaviour {
 
 		yield return new WaitForSeconds(.1f);
 
-        control = 2;
+        recoilState = 2;
 	}
 }
