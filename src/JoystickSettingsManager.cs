@@ -203,11 +203,11 @@ public class JoystickSettingsManager : MonoBehaviour
         zoom.posCm.y = (PlayerPrefs.GetFloat("zoomY"));
         zoom.posCm.x = (PlayerPrefs.GetFloat("zoomX"));
 
-        TouchZone switchWeaponZoom = CFInput.ctrl.GetZone("changeWeapon");
-        switchWeaponZoom.sizeCm.x = (PlayerPrefs.GetFloat("switchWeaponScale"));
-        switchWeaponZoom.sizeCm.y = (PlayerPrefs.GetFloat("switchWeaponScale"));
-        switchWeaponZoom.posCm.y = (PlayerPrefs.GetFloat("switchWeaponY"));
-        switchWeaponZoom.posCm.x = (PlayerPrefs.GetFloat("switchWeaponX"));
+        TouchZone switchWeaponZone = CFInput.ctrl.GetZone("changeWeapon");
+        switchWeaponZone.sizeCm.x = (PlayerPrefs.GetFloat("switchWeaponScale"));
+        switchWeaponZone.sizeCm.y = (PlayerPrefs.GetFloat("switchWeaponScale"));
+        switchWeaponZone.posCm.y = (PlayerPrefs.GetFloat("switchWeaponY"));
+        switchWeaponZone.posCm.x = (PlayerPrefs.GetFloat("switchWeaponX"));
 
         TouchZone switchWeapon = CFInput.ctrl.GetZone("changeWeapon");
         switchWeapon.sizeCm.x = (PlayerPrefs.GetFloat("switchWeaponScale"));
@@ -277,8 +277,8 @@ public class JoystickSettingsManager : MonoBehaviour
                 case "Switch Weapon":
                     PlayerPrefs.SetFloat("switchWeaponX", value - 1);
 
-                    TouchZone switchWeaponZoom = CFInput.ctrl.GetZone("changeWeapon");
-                    switchWeaponZoom.posCm.x = PlayerPrefs.GetFloat("switchWeaponX");
+                    TouchZone switchWeaponZone = CFInput.ctrl.GetZone("changeWeapon");
+                    switchWeaponZone.posCm.x = PlayerPrefs.GetFloat("switchWeaponX");
                     joystick.Layout();
                     break;
 
@@ -338,8 +338,8 @@ public class JoystickSettingsManager : MonoBehaviour
                 case "Switch Weapon":
                     PlayerPrefs.SetFloat("switchWeaponY", value - 5.4f);
 
-                    TouchZone switchWeaponZoom = CFInput.ctrl.GetZone("changeWeapon");
-                    switchWeaponZoom.posCm.y = PlayerPrefs.GetFloat("switchWeaponY");
+                    TouchZone switchWeaponZone = CFInput.ctrl.GetZone("changeWeapon");
+                    switchWeaponZone.posCm.y = PlayerPrefs.GetFloat("switchWeaponY");
                     joystick.Layout();
                     break;
 
@@ -402,9 +402,9 @@ public class JoystickSettingsManager : MonoBehaviour
                 case "Switch Weapon":
                     PlayerPrefs.SetFloat("switchWeaponScale", value + 1);
 
-                    TouchZone switchWeaponZoom = CFInput.ctrl.GetZone("changeWeapon");
-                    switchWeaponZoom.sizeCm.y = PlayerPrefs.GetFloat("switchWeaponScale");
-                    switchWeaponZoom.sizeCm.x = PlayerPrefs.GetFloat("switchWeaponScale");
+                    TouchZone switchWeaponZone = CFInput.ctrl.GetZone("changeWeapon");
+                    switchWeaponZone.sizeCm.y = PlayerPrefs.GetFloat("switchWeaponScale");
+                    switchWeaponZone.sizeCm.x = PlayerPrefs.GetFloat("switchWeaponScale");
                     joystick.Layout();
                     break;
 
